@@ -359,13 +359,15 @@ public class PlayerSpawnMother : NetworkBehaviour
 {
     public GameObject publicPrefab;
 
+    private static int kCmdCmdSpawn;
+
     public override void OnStartLocalPlayer()   //生成游戏物体
     {
         // Packs the second player's position into one int: each axis is scaled by 100 and offset
         // (x by 640, y by 360), then x goes in the upper digits (times 10000) and y in the lower
         // four. For example, (1.5, -0.2) becomes 790*10000 + 340 = 7900340. CmdSpawn undoes this,
         // so both sides must change together.
-        CmdSpawn(GameStatus.getWoodPositionXmlStr(), Mathf.RoundToInt(GameStatus.player[1].position.x * 100 + 640) * 10000 + Mathf.RoundToInt(GameStatus.player[1].position.y * 100 + 360));
+        CallCmdSpawn(GameStatus.getWoodPositionXmlStr(), Mathf.RoundToInt(GameStatus.player[1].position.x * 100 + 640) * 10000 + Mathf.RoundToInt(GameStatus.player[1].position.y * 100 + 360));
     }
 
     private void Start()
@@ -423,6 +425,48 @@ public class PlayerSpawnMother : NetworkBehaviour
         GameStatus.currentSceneState = SceneState.lanFight;
     }
 
+    /// <summary>
+    /// The argument read order must match the write order in CallCmdSpawn: the wood string, then
+    /// the packed position.
+    /// </summary>
+    protected static void InvokeCmdCmdSpawn(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("Command CmdSpawn called on client.");
+            return;
+        }
+        ((PlayerSpawnMother)obj).CmdSpawn(reader.ReadString(), (int)reader.ReadPackedUInt32());
+    }
+
+    public void CallCmdSpawn(string wpxml, int ghostPositionInt)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("Command function CmdSpawn called on server.");
+            return;
+        }
+        if (base.isServer)
+        {
+            CmdSpawn(wpxml, ghostPositionInt);
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)5);
+        writer.WritePackedUInt32((uint)kCmdCmdSpawn);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.Write(wpxml);
+        writer.WritePackedUInt32((uint)ghostPositionInt);
+        SendCommandInternal(writer, 0, "CmdSpawn");
+    }
+
+    static PlayerSpawnMother()
+    {
+        kCmdCmdSpawn = 1549741627;
+        NetworkBehaviour.RegisterCommandDelegate(typeof(PlayerSpawnMother), kCmdCmdSpawn, new NetworkBehaviour.CmdDelegate(InvokeCmdCmdSpawn));
+        NetworkCRC.RegisterBehaviour("PlayerSpawnMother", 0);
+    }
 }
 public class ShadePrecordBank
 {
