@@ -409,11 +409,13 @@ public class GameStatus{
 			indexMin = 3;
 			indexMax = 4;
 		}
-		// First pass picks the last live tent in range as the start point; if none has hp above 1
+		// First pass picks the first live tent in range as the start point; if none has hp above 1
 		// the result stays 1, even when 1 is outside the range.
 		for (int i=indexMin; i<=indexMax; i++) {
-			if(tentHP[i-1]>1)
+			if(tentHP[i-1]>1){
 				id = i;
+				break;
+			}
 		}
 		for (int i=id+1; i<=indexMax; i++) {
 			if(tentHP[i-1]>1)
