@@ -402,7 +402,7 @@ public class GameActionStatus
                 {
                     // Retreat score falls as light damage grows relative to this character's hp,
                     // e.g. damage 1 and hp 40 give 100 - 20 = 80.
-                    dis = 100 - Mathf.RoundToInt(8 * StageInfo.lightDamage / GameStatus.player[enemyId + 1].hp * 100);//与最近吸引点的距离超过路线1会撑死，安心
+                    dis = 100 - Mathf.RoundToInt(8f * StageInfo.lightDamage / GameStatus.player[enemyId + 1].hp * 100);//与最近吸引点的距离超过路线1会撑死，安心
                     // Later scores subtract this value, so they are relative to the retreat score.
                     lastDis = dis;//记下安全概率数字为相对数字，便于计算路线2或路线3
                     // Acos gives 0..pi only, so a negative y takes the angle from the lower half.
