@@ -260,6 +260,7 @@ public class GameActionStatus
             }
 
         }
+        GameStatus.humanIsMoving = isMoving[0] || isMoving[1];
     }
 
     /// <summary>
