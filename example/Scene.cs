@@ -13,9 +13,9 @@ using UnityEngine.Networking;
 /// </summary>
 public class Scene
 {
-    public BtnManager buttons;
-    public NetworkMain network;
-    public Canvas fightCanvas, netLostCanvas;
+    BtnManager buttons;
+    NetworkMain network;
+    Canvas fightCanvas, netLostCanvas;
     readonly List<Canvas> canvases = new List<Canvas>();
     readonly List<RectTransform> hpBars = new List<RectTransform>();
     readonly List<AudioSource> sounds = new List<AudioSource>();
