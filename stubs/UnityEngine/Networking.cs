@@ -294,7 +294,8 @@ namespace UnityEngine.Networking
         static readonly List<NetworkConnection> connections = new List<NetworkConnection>();
         static readonly Dictionary<uint, NetworkIdentity> objects = new Dictionary<uint, NetworkIdentity>();
 
-        internal static int numPlayers { get { return connections.Count(c => c.playerObject != null); } }
+        /// <summary>Each connection gets its player object as it is accepted.</summary>
+        internal static int numPlayers { get { return connections.Count; } }
 
         internal static void Listen(NetworkManager networkManager)
         {
