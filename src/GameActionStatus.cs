@@ -392,9 +392,9 @@ public class GameActionStatus
                 {
                     i = GameStatus.getClosestTentId(1, enemyId);//怪受最近的吸引点吸引
                 }
-                // Compares player 2's hp with an estimate of light damage taken on the way to the
-                // tent, plus 15 spare.
-                if (GameStatus.player[1].hp <= Vector2.Distance(GameStatus.tentPosition[i - 1], GameStatus.player[enemyId + 1].position) / 1.5f * 2 * StageInfo.lightDamage + 15)
+                // Compares this character's hp with an estimate of light damage taken on the way
+                // to the tent, plus 15 spare.
+                if (GameStatus.player[enemyId + 1].hp <= Vector2.Distance(GameStatus.tentPosition[i - 1], GameStatus.player[enemyId + 1].position) / 1.5f * 2 * StageInfo.lightDamage + 15)
                 {//此处电脑会权衡优先保命（此时玩家是纯肉+与玩家1有吸引的点之间的距离较近时优先控怪会撑死）还是优先控怪
                     dis = 999;//概率设为999优先去控怪
                     fangan.Add(new AIMovement(GameStatus.tentPosition[i - 1], dis));
