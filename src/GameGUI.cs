@@ -219,7 +219,7 @@ public class GameGUI : MonoBehaviour {
 			// 0..48 to 0..88 px, so hp 24 draws 44 px.
 			if(GameStatus.tentHP[i-1]<48){
 				GUI.DrawTexture( new Rect(GameStatus.tentPosition[i-1].x*100f+640-64+16,720-GameStatus.tentPosition[i-1].y*100-360-96,96f,18f), progressBarFrame);
-				GUI.DrawTexture( new Rect(GameStatus.tentPosition[i-1].x*100f+640-64+16+4,720-GameStatus.tentPosition[i-1].y*100-360-96+4,Mathf.RoundToInt(88f*GameStatus.tentHP[i-1]/48f),10f), progressBarFrame);
+				GUI.DrawTexture( new Rect(GameStatus.tentPosition[i-1].x*100f+640-64+16+4,720-GameStatus.tentPosition[i-1].y*100-360-96+4,Mathf.RoundToInt(88f*GameStatus.tentHP[i-1]/48f),10f), progressBarFront);
 			}
 		}
 	}
