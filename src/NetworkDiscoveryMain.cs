@@ -46,7 +46,7 @@ public class NetworkDiscoveryMain : NetworkDiscovery {
         if (isClient || isServer)
         {
             StopBroadcast();
-            new WaitForSeconds(0.3f);
+            yield return new WaitForSeconds(0.3f);
         }
         Initialize();
     }
