@@ -5,6 +5,7 @@ using UnityEngine.Networking;
 
 public class NetworkDiscoveryMain : NetworkDiscovery {
     NetworkManager manager;
+    IEnumerator pendingReset;
 
     public void Awake()
     {
@@ -54,9 +55,9 @@ public class NetworkDiscoveryMain : NetworkDiscovery {
 
     public void resetTheDiscoveryMain()
     {
-        // StopCoroutine given a new enumerator does not stop an earlier run, so two resets can
-        // overlap.
-        StopCoroutine(stopBroadcastInDelay());
-        StartCoroutine(stopBroadcastInDelay());
+        // Stops the earlier run, kept in pendingReset, so two resets never overlap.
+        StopCoroutine(pendingReset);
+        pendingReset = stopBroadcastInDelay();
+        StartCoroutine(pendingReset);
     }
 }
