@@ -1115,11 +1115,13 @@ public class SoundOfHumanFoot : MonoBehaviour
     {
         if (GameStatus.currentSceneState == SceneState.localFight || GameStatus.currentSceneState == SceneState.lanFight)
         {
-            // The volume is only ever set to 1 while fighting. It is never lowered here when
-            // movement stops.
             if (GameStatus.humanIsMoving)
             {
                 au1.volume = 1f;
+            }
+            else
+            {
+                au1.volume = 0;
             }
         }
         else
