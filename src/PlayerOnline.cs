@@ -1149,6 +1149,10 @@ public class SoundOfHumanInDark : MonoBehaviour
             {
                 au1.volume = 1f;
             }
+            else
+            {
+                au1.volume = 0;
+            }
         }
         else
         {
