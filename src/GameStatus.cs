@@ -166,7 +166,7 @@ public class GameStatus{
 	}
 
 	public static void initSceneUnrandomData(int mode = 1){//设置场景状态
-		int temp = 0;
+		int ghostHp = 0;
 		currentGameTime = 0f;
 		winResultCD = 0f;
 		decidedWinner = 0;
@@ -204,13 +204,13 @@ public class GameStatus{
 		}
 
 		if (difficulty == 1)
-						temp = 70;
+						ghostHp = 70;
 				else if (difficulty == 2)
-						temp = 100;
+						ghostHp = 100;
 				else
-						temp = 130;
-		player [2] = new PlayerInfo (3, temp, 1.5f, new Vector2 (-5f, 0f), new Vector2 (64f, 64f), HeroJob.ghost);
-		player [3] = new PlayerInfo (4, temp, 1.5f, new Vector2 (5f, 0f), new Vector2 (64f, 64f), HeroJob.ghost);
+						ghostHp = 130;
+		player [2] = new PlayerInfo (3, ghostHp, 1.5f, new Vector2 (-5f, 0f), new Vector2 (64f, 64f), HeroJob.ghost);
+		player [3] = new PlayerInfo (4, ghostHp, 1.5f, new Vector2 (5f, 0f), new Vector2 (64f, 64f), HeroJob.ghost);
 
 		// Must follow the campHP assignment, since the light radius is drawn from campHP.
 		resetLightTex ();

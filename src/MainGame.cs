@@ -240,13 +240,13 @@ public class MainGame : MonoBehaviour {
 				// Flicker radius in 0..3: (1+sin) spans 0..2, times 1.5, then rounded.
 				radiusCampDelta = Mathf.RoundToInt ((1 + Mathf.Sin (Time.time * 12f)) * 3f * 0.5f);
 			}
-			int currenrCampHp;
+			int ringIndex;
 			// Rings 0..radiusCampDelta past campHP/4 are made transparent; ring index is capped at
 			// 184 and floored at 0.
 			for (int r = 0; r <= radiusCampDelta; r++) {
-				currenrCampHp = Mathf.Min (184, Mathf.Max (0, GameStatus.campHP / 4 + r));
+				ringIndex = Mathf.Min (184, Mathf.Max (0, GameStatus.campHP / 4 + r));
 				try{
-					changePointCount = ShadePrecordBank.lists [currenrCampHp].cord2s.Count;
+					changePointCount = ShadePrecordBank.lists [ringIndex].cord2s.Count;
 				}catch{
 					// On a failed lookup changePointCount keeps its previous value, and the loop
 					// below then reads the same list again.
@@ -255,16 +255,16 @@ public class MainGame : MonoBehaviour {
 
 				}
 				for (int i = 0; i <changePointCount;i++) {
-					GameStatus.lightTex.SetPixel (ShadePrecordBank.lists [currenrCampHp].cord2s [i].x, ShadePrecordBank.lists [currenrCampHp].cord2s [i].y, new Color (0f, 0f, 0f, 0f));
+					GameStatus.lightTex.SetPixel (ShadePrecordBank.lists [ringIndex].cord2s [i].x, ShadePrecordBank.lists [ringIndex].cord2s [i].y, new Color (0f, 0f, 0f, 0f));
 				}
 			}
 			// The remaining rings up to 3 are tinted dark blue at currentAlphaScale, so the lit
 			// edge moves with the flicker.
 			for (int r = radiusCampDelta + 1; r <= 3; r++) {
-				currenrCampHp = Mathf.Min (184, Mathf.Max (0, GameStatus.campHP / 4 + r));
-				changePointCount = ShadePrecordBank.lists [currenrCampHp].cord2s.Count;
+				ringIndex = Mathf.Min (184, Mathf.Max (0, GameStatus.campHP / 4 + r));
+				changePointCount = ShadePrecordBank.lists [ringIndex].cord2s.Count;
 				for (int i = 0; i < changePointCount;i++) {
-					GameStatus.lightTex.SetPixel (ShadePrecordBank.lists [currenrCampHp].cord2s [i].x, ShadePrecordBank.lists [currenrCampHp].cord2s [i].y, new Color (0f, 0f, 0.3f, GameStatus.currentAlphaScale));
+					GameStatus.lightTex.SetPixel (ShadePrecordBank.lists [ringIndex].cord2s [i].x, ShadePrecordBank.lists [ringIndex].cord2s [i].y, new Color (0f, 0f, 0.3f, GameStatus.currentAlphaScale));
 				}
 			}
 			// SetPixel changes only take effect on screen after Apply.

@@ -4,13 +4,13 @@ using UnityEngine.Networking;
 public class NetworkMain : MonoBehaviour
 {
     NetworkManager manager;
-    NetworkDiscoveryMain discovereryMain;
+    NetworkDiscoveryMain discoveryMain;
 
     void Awake()
     {
         manager = GetComponent<NetworkManager>();
-        discovereryMain = GetComponent<NetworkDiscoveryMain>();
-        discovereryMain.Initialize();
+        discoveryMain = GetComponent<NetworkDiscoveryMain>();
+        discoveryMain.Initialize();
     }
 
     // Use this for initialization
@@ -20,7 +20,7 @@ public class NetworkMain : MonoBehaviour
     public void tryStartAsClient()
     {
         print("start get broadcast");
-        discovereryMain.StartAsClient();
+        discoveryMain.StartAsClient();
     }
 
     /// <summary>
@@ -31,7 +31,7 @@ public class NetworkMain : MonoBehaviour
         manager.StartServer();
 
         print("start broadcast");
-        discovereryMain.StartAsServer();    
+        discoveryMain.StartAsServer();    
 		GameStatus.currentSceneState = SceneState.lanWaiting;
     }
 
@@ -51,13 +51,13 @@ public class NetworkMain : MonoBehaviour
                     if (manager.numPlayers > 0)
                     {
                         GameStatus.isHostPlayer = true;
-                        discovereryMain.resetTheDiscoveryMain();    
+                        discoveryMain.resetTheDiscoveryMain();    
                     }
                     // A right click cancels waiting and returns to the title screen.
                     if (Input.GetMouseButtonUp(1))
                     {
                         manager.StopHost();
-                        discovereryMain.resetTheDiscoveryMain();
+                        discoveryMain.resetTheDiscoveryMain();
                         GameStatus.currentSceneState = SceneState.title;
 
                     }
@@ -69,7 +69,7 @@ public class NetworkMain : MonoBehaviour
                     if (Input.GetMouseButtonUp(1))
                     {
                         manager.StopHost();
-                        discovereryMain.resetTheDiscoveryMain();
+                        discoveryMain.resetTheDiscoveryMain();
                         GameStatus.currentSceneState = SceneState.title;
                     }
                 }
@@ -83,7 +83,7 @@ public class NetworkMain : MonoBehaviour
 					Debug.Log (logOfValue);
 					GameStatus.playSound (2);
 					manager.StopHost ();
-					discovereryMain.resetTheDiscoveryMain ();
+					discoveryMain.resetTheDiscoveryMain ();
 					GameStatus.currentSceneState = SceneState.netLost;
 
 				}
@@ -100,7 +100,7 @@ public class NetworkMain : MonoBehaviour
 							Debug.Log (logOfValue);
 							GameStatus.playSound (2);
 							manager.StopHost ();
-							discovereryMain.resetTheDiscoveryMain ();
+							discoveryMain.resetTheDiscoveryMain ();
 							GameStatus.currentSceneState = SceneState.netLost;
                         }
                     }
@@ -110,7 +110,7 @@ public class NetworkMain : MonoBehaviour
 						Debug.Log (logOfValue);
 						GameStatus.playSound (2);
 						manager.StopHost ();
-						discovereryMain.resetTheDiscoveryMain ();
+						discoveryMain.resetTheDiscoveryMain ();
 						GameStatus.currentSceneState = SceneState.netLost;
                     }
 
@@ -120,7 +120,7 @@ public class NetworkMain : MonoBehaviour
                 // winner can still sync to the guest.
                 if (GameStatus.winner > 0 )
                 {
-                    discovereryMain.resetTheDiscoveryMain();
+                    discoveryMain.resetTheDiscoveryMain();
                     if (GameStatus.isGuestPlayer)
                     {
 						manager.StopHost();
@@ -141,7 +141,7 @@ public class NetworkMain : MonoBehaviour
 						if(Input.mousePosition.y >=640)
 						{
                             manager.StopHost();
-                            discovereryMain.resetTheDiscoveryMain();
+                            discoveryMain.resetTheDiscoveryMain();
 							GameStatus.currentSceneState = SceneState.title;
 
 						}

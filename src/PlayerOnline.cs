@@ -390,7 +390,7 @@ public class PlayerSpawnMother : NetworkBehaviour
         // string sent by the client.
         xdoc.XmlResolver = null;
         xdoc.LoadXml(wpxml);
-        int thisint;
+        int woodPositionInt;
         //生成游戏物体
         GameObject go = Instantiate(publicPrefab, transform.position + new Vector3(0, 1, 0), Quaternion.identity);
         //在所有客户端上生成游戏物体
@@ -410,10 +410,10 @@ public class PlayerSpawnMother : NetworkBehaviour
         {
             try
             {
-                thisint = int.Parse(xdoc.GetElementsByTagName("e")[i - 1].InnerText);
+                woodPositionInt = int.Parse(xdoc.GetElementsByTagName("e")[i - 1].InnerText);
                 // Each wood element uses the same packing as the ghost position: x*10000 + y, both
                 // offset and scaled by 100.
-                GameStatus.sceneWoodList.Add(new Wood(new Vector2((thisint / 10000 - 640) * 0.01f, (thisint % 10000 - 360) * 0.01f)));
+                GameStatus.sceneWoodList.Add(new Wood(new Vector2((woodPositionInt / 10000 - 640) * 0.01f, (woodPositionInt % 10000 - 360) * 0.01f)));
                 Debug.Log("good length = " + wpxml.Length);
             }
             catch
@@ -481,21 +481,21 @@ public class ShadePrecordBank
         {
             lists[i - 1] = new Cord2List();
         }
-        int radio;
+        int radius;
         for (int x = 0;x<320;x++)
         {
             for(int y = 0; y < 180; y++)
             {
                 // Sorts each cell of the 320x180 grid into a bucket by its rounded distance from
                 // the grid centre.
-                radio = Mathf.RoundToInt(Mathf.Sqrt((x - 160) * (x - 160) + (y - 90) * (y - 90)));
-                if (radio<0 || radio > 184)
+                radius = Mathf.RoundToInt(Mathf.Sqrt((x - 160) * (x - 160) + (y - 90) * (y - 90)));
+                if (radius<0 || radius > 184)
                 {
-                    Debug.Log(radio);
+                    Debug.Log(radius);
                 }
                 try
                 {
-                    lists[radio].cord2s.Add(new Cord2(x, y));
+                    lists[radius].cord2s.Add(new Cord2(x, y));
                 }
                 catch
                 {
