@@ -108,9 +108,9 @@ public class NetPublicStatus : NetworkBehaviour
 						{
 							sync_CD -= 1f;
 
-							int temp = GameStatus.campHP;
+							int oldCampHP = GameStatus.campHP;
 							GameStatus.campHP = campHP;
-							GameStatus.refreshCampLightTex (temp);
+							GameStatus.refreshCampLightTex (oldCampHP);
 
 						}
 
@@ -586,140 +586,140 @@ public class NetPublicStatus : NetworkBehaviour
             SyncListInt.WriteInstance(writer, woodPositionInt);
             return true;
         }
-        bool flag = false;
+        bool dirtyBitsWritten = false;
         if ((base.syncVarDirtyBits & 1u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)x1);
         }
         if ((base.syncVarDirtyBits & 2u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)y1);
         }
         if ((base.syncVarDirtyBits & 4u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)x2);
         }
         if ((base.syncVarDirtyBits & 8u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)y2);
         }
         if ((base.syncVarDirtyBits & 16u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)winner);
         }
         if ((base.syncVarDirtyBits & 32u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)campHP);
         }
         if ((base.syncVarDirtyBits & 64u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)humanHP);
         }
         if ((base.syncVarDirtyBits & 128u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)ghostHP);
         }
         if ((base.syncVarDirtyBits & 256u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)woodCount);
         }
         if ((base.syncVarDirtyBits & 512u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)woodChangeFlag);
         }
         if ((base.syncVarDirtyBits & 1024u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.Write(clientKnowResult);
         }
         if ((base.syncVarDirtyBits & 2048u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             writer.WritePackedUInt32((uint)serverVersion);
         }
         if ((base.syncVarDirtyBits & 4096u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             SyncListInt.WriteInstance(writer, tentHP);
         }
         if ((base.syncVarDirtyBits & 8192u) != 0u)
         {
-            if (!flag)
+            if (!dirtyBitsWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                dirtyBitsWritten = true;
             }
             SyncListInt.WriteInstance(writer, woodPositionInt);
         }
         // When nothing is dirty, a zero mask is still written so the reader can parse it. The
         // return value false then reports that nothing changed.
-        if (!flag)
+        if (!dirtyBitsWritten)
         {
             writer.WritePackedUInt32(base.syncVarDirtyBits);
         }
-        return flag;
+        return dirtyBitsWritten;
     }
 
     /// <summary>
@@ -746,60 +746,60 @@ public class NetPublicStatus : NetworkBehaviour
             SyncListInt.ReadReference(reader, woodPositionInt);
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        int dirtyBits = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0)
         {
             x1 = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 2) != 0)
+        if ((dirtyBits & 2) != 0)
         {
             y1 = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 4) != 0)
+        if ((dirtyBits & 4) != 0)
         {
             x2 = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 8) != 0)
+        if ((dirtyBits & 8) != 0)
         {
             y2 = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 16) != 0)
+        if ((dirtyBits & 16) != 0)
         {
             winner = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 32) != 0)
+        if ((dirtyBits & 32) != 0)
         {
             campHP = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 64) != 0)
+        if ((dirtyBits & 64) != 0)
         {
             humanHP = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 128) != 0)
+        if ((dirtyBits & 128) != 0)
         {
             ghostHP = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 256) != 0)
+        if ((dirtyBits & 256) != 0)
         {
             woodCount = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 512) != 0)
+        if ((dirtyBits & 512) != 0)
         {
             woodChangeFlag = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 1024) != 0)
+        if ((dirtyBits & 1024) != 0)
         {
             clientKnowResult = reader.ReadBoolean();
         }
-        if ((num & 2048) != 0)
+        if ((dirtyBits & 2048) != 0)
         {
             serverVersion = (int)reader.ReadPackedUInt32();
         }
-        if ((num & 4096) != 0)
+        if ((dirtyBits & 4096) != 0)
         {
             SyncListInt.ReadReference(reader, tentHP);
         }
-        if ((num & 8192) != 0)
+        if ((dirtyBits & 8192) != 0)
         {
             SyncListInt.ReadReference(reader, woodPositionInt);
         }
