@@ -69,7 +69,7 @@ public class MainGame : MonoBehaviour {
 				GameActionStatus.AIUpdate ();
 				GameActionStatus.updateMovement ();
 				// 1/16 of a second; players and fire only advance while winResultCD is below this.
-				if (GameStatus.winResultCD < 1.0f * 1.0f / 16f) {
+				if (GameStatus.winResultCD < 1f / 16f) {
 					GameStatus.player[0].update ();
 					GameStatus.player[1].update ();
 					GameStatus.player[2].update ();
@@ -88,7 +88,7 @@ public class MainGame : MonoBehaviour {
 				GameStatus.gameOverCountDown ();
 				GameActionStatus.checkPlayerControl ();
 				GameActionStatus.updateMovement ();
-				if (GameStatus.winResultCD < 1.0f * 1.0f / 16f) {
+				if (GameStatus.winResultCD < 1f / 16f) {
 					GameStatus.player[0].update ();
 					GameStatus.player[1].update ();
 					GameStatus.player[2].update ();
@@ -189,7 +189,7 @@ public class MainGame : MonoBehaviour {
 				// Tents below 48 HP are hidden; scale is HP/128, so 128 HP draws at full size.
 				if (GameStatus.tentHP [i - 1] >= 48) {
 					tent[i-1].transform.localPosition = GameStatus.tentPosition [i - 1];
-					tent[i-1].transform.localScale = new Vector3 (((float)GameStatus.tentHP [i - 1] * 1.0f) / 128.0f, ((float)GameStatus.tentHP [i - 1] * 1.0f) / 128.0f, 1.0f);
+					tent[i-1].transform.localScale = new Vector3 (GameStatus.tentHP [i - 1] / 128.0f, GameStatus.tentHP [i - 1] / 128.0f, 1.0f);
 				} else{
 					tent[i-1].transform.localPosition = new Vector3 (10f, 0);
 				}
@@ -212,7 +212,7 @@ public class MainGame : MonoBehaviour {
 	void initDisplay(){
 		int i;
 		for (i = 1; i <= 30; i++) {
-			woodArray [i-1] = Instantiate (woodPrefab, new Vector3 (100f, 100f, 0f), Quaternion.Euler (0, 0, 0),this.transform) as GameObject;
+			woodArray [i-1] = Instantiate (woodPrefab, new Vector3 (100f, 100f, 0f), Quaternion.Euler (0, 0, 0),this.transform);
 			woodArray [i-1].transform.parent = this.transform;
 		}
 		hasInstantiatePrefab = true;

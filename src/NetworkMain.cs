@@ -40,8 +40,6 @@ public class NetworkMain : MonoBehaviour
     // Update is called once per frame
     void Update () {
 
-        string logOfValue = string.Empty;
-
         switch(GameStatus.currentSceneState)
         {
             case SceneState.lanWaiting:
@@ -79,8 +77,7 @@ public class NetworkMain : MonoBehaviour
 				// The guest treats a lost client connection as a lost match.
 				if( GameStatus.isGuestPlayer && (!NetworkClient.active ) )
 				{ 
-					logOfValue = "网络链接丢失";
-					Debug.Log (logOfValue);
+					Debug.Log ("网络链接丢失");
 					GameStatus.playSound (2);
 					manager.StopHost ();
 					discoveryMain.resetTheDiscoveryMain ();
@@ -96,8 +93,7 @@ public class NetworkMain : MonoBehaviour
                         // as a lost connection.
                         if (manager.numPlayers == 0)
                         {
-							logOfValue = "网络链接丢失";
-							Debug.Log (logOfValue);
+							Debug.Log ("网络链接丢失");
 							GameStatus.playSound (2);
 							manager.StopHost ();
 							discoveryMain.resetTheDiscoveryMain ();
@@ -106,8 +102,7 @@ public class NetworkMain : MonoBehaviour
                     }
                     else
                     {
-						logOfValue = "网络链接丢失";
-						Debug.Log (logOfValue);
+						Debug.Log ("网络链接丢失");
 						GameStatus.playSound (2);
 						manager.StopHost ();
 						discoveryMain.resetTheDiscoveryMain ();

@@ -249,7 +249,7 @@ public class PlayerInfo : KeepHotSceneUnit
             {
                 CD_touch -= 0.5f;
                 //年轻人被蹭到了
-                hp -= (int)(StageInfo.ghostHurtHuman * GameStatus.positionIsNearGhost(this.position));
+                hp -= StageInfo.ghostHurtHuman * GameStatus.positionIsNearGhost(this.position);
 
                 if (hp <= 0)
                 {
@@ -344,7 +344,7 @@ public class PlayerInfo : KeepHotSceneUnit
                 while (woodCollectCount > 0 && GameStatus.tentHP[tentIndex - 1] < 256)
                 {
                     woodCollectCount -= 1;
-                    GameStatus.tentHP[tentIndex - 1] += (int)(Mathf.RoundToInt((float)StageInfo.woodHp));
+                    GameStatus.tentHP[tentIndex - 1] += StageInfo.woodHp;
                     if (GameStatus.tentHP[tentIndex - 1] > 256)
                     {
                         GameStatus.tentHP[tentIndex - 1] = 256;
