@@ -66,7 +66,7 @@ public class GameActionStatus
     public static void checkPlayerControl()//检查玩家输入
     {
         int j = 0;
-        for (int i = 1; i <= 4; i++)
+        for (int i = 1; i <= playerCount; i++)
         {
             // Resetting every slot means a character with no input this frame stands still.
             playerAreaTouched[i - 1] = false;

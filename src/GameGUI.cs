@@ -148,7 +148,7 @@ public class GameGUI : MonoBehaviour {
 		if(!GameStatus.isSureToQuitDialogOn){
 
 			//display camp state
-			if(GameStatus.campHP < 32){
+			if(GameStatus.campHP < GameStatus.campMinHp){
 				GUI.Label(new Rect(410f, 200f, 0f, 0f), "篝 火 灭 了", fontHugeTitleWhite);
 			}
 			
@@ -217,9 +217,9 @@ public class GameGUI : MonoBehaviour {
 		for(int i=1;i<=GameStatus.tentCount;i++){
 			// A tent shows a bar only while its hp is below tentMinHP (48); the inner fill scales
 			// 0..48 to 0..88 px, so hp 24 draws 44 px.
-			if(GameStatus.tentHP[i-1]<48){
+			if(GameStatus.tentHP[i-1]<GameStatus.tentMinHP){
 				GUI.DrawTexture( new Rect(GameStatus.tentPosition[i-1].x*100f+640-64+16,720-GameStatus.tentPosition[i-1].y*100-360-96,96f,18f), progressBarFrame);
-				GUI.DrawTexture( new Rect(GameStatus.tentPosition[i-1].x*100f+640-64+16+4,720-GameStatus.tentPosition[i-1].y*100-360-96+4,Mathf.RoundToInt(88f*GameStatus.tentHP[i-1]/48f),10f), progressBarFront);
+				GUI.DrawTexture( new Rect(GameStatus.tentPosition[i-1].x*100f+640-64+16+4,720-GameStatus.tentPosition[i-1].y*100-360-96+4,Mathf.RoundToInt(88f*GameStatus.tentHP[i-1]/GameStatus.tentMinHP),10f), progressBarFront);
 			}
 		}
 	}

@@ -128,7 +128,7 @@ public class GameStatus{
 	public static void initFont(){
 		fontBullet.normal.background = null;
 		fontBullet.normal.textColor = new Color (0.3f, 0.1f, 0.1f, 0.8f);
-		fontBullet.fontSize = 36;
+		fontBullet.fontSize = textBulletSize;
 	}
 
 	/// <summary>
@@ -142,7 +142,7 @@ public class GameStatus{
 						currentTextBulletUid = 1;
 						return new Rect (1280 + 40 * textBulletList.Count + Mathf.FloorToInt (textBulletList.Count / 20) * 800, 0, strlength * textBulletSize, textBulletSize);
 				}
-		return new Rect (1280 + 40 * textBulletList.Count + Mathf.FloorToInt (textBulletList.Count / 20) * 800, 36 * (textBulletList [textBulletList.Count - 1].uid % 20), strlength * textBulletSize, textBulletSize);
+		return new Rect (1280 + 40 * textBulletList.Count + Mathf.FloorToInt (textBulletList.Count / 20) * 800, textBulletSize * (textBulletList [textBulletList.Count - 1].uid % 20), strlength * textBulletSize, textBulletSize);
 	}
 
 	public static void startLocalFight(int mode){
@@ -194,13 +194,13 @@ public class GameStatus{
 
 		//set human and tent corrd.
 		if (humanCount == 2) {
-			player [0] = new PlayerInfo (1, 100, 1.5f, new Vector2 (-0.72f, 0f), new Vector2 (64f, 64f), HeroJob.human);
-			player [1] = new PlayerInfo (2, 100, 1.5f, new Vector2 (0.72f, 0f), new Vector2 (64f, 64f), HeroJob.human);
+			player [0] = new PlayerInfo (1, 100, StageInfo.roleSpeed, new Vector2 (-0.72f, 0f), new Vector2 (64f, 64f), HeroJob.human);
+			player [1] = new PlayerInfo (2, 100, StageInfo.roleSpeed, new Vector2 (0.72f, 0f), new Vector2 (64f, 64f), HeroJob.human);
 		}else{
-			player [0] = new PlayerInfo (1, 200, 1.5f, new Vector2 (-0.72f, 0f), new Vector2 (64f, 64f), HeroJob.human);
+			player [0] = new PlayerInfo (1, 200, StageInfo.roleSpeed, new Vector2 (-0.72f, 0f), new Vector2 (64f, 64f), HeroJob.human);
 			// In single-player games slot 1 is still filled but with 0 hp, so code that checks
 			// every slot treats it as dead.
-			player [1] = new PlayerInfo (2, 0, 1.5f, new Vector2 (-0.72f, 0f), new Vector2 (64f, 64f), HeroJob.human);
+			player [1] = new PlayerInfo (2, 0, StageInfo.roleSpeed, new Vector2 (-0.72f, 0f), new Vector2 (64f, 64f), HeroJob.human);
 		}
 
 		if (difficulty == 1)
@@ -209,8 +209,8 @@ public class GameStatus{
 						ghostHp = 100;
 				else
 						ghostHp = 130;
-		player [2] = new PlayerInfo (3, ghostHp, 1.5f, new Vector2 (-5f, 0f), new Vector2 (64f, 64f), HeroJob.ghost);
-		player [3] = new PlayerInfo (4, ghostHp, 1.5f, new Vector2 (5f, 0f), new Vector2 (64f, 64f), HeroJob.ghost);
+		player [2] = new PlayerInfo (3, ghostHp, StageInfo.roleSpeed, new Vector2 (-5f, 0f), new Vector2 (64f, 64f), HeroJob.ghost);
+		player [3] = new PlayerInfo (4, ghostHp, StageInfo.roleSpeed, new Vector2 (5f, 0f), new Vector2 (64f, 64f), HeroJob.ghost);
 
 		// Must follow the campHP assignment, since the light radius is drawn from campHP.
 		resetLightTex ();

@@ -18,7 +18,7 @@ public class MainGame : MonoBehaviour {
 	/// Fixed pool of 30 wood objects; more than 30 entries in sceneWoodList would index past the
 	/// end.
 	/// </summary>
-	GameObject[] woodArray=new GameObject[30];
+	GameObject[] woodArray=new GameObject[GameStatus.maxWoodCount];
 	bool hasInstantiatePrefab;
 	int radiusCampDelta,changePointCount;
 	void Start () {
@@ -123,7 +123,7 @@ public class MainGame : MonoBehaviour {
 			GameStatus.campHP=Mathf.RoundToInt (GameStatus.campHP * StageInfo.campNatureDropPct);
 			// Below 32 the fire goes out at once; otherwise a percentage drop would only approach
 			// zero.
-			if (GameStatus.campHP < 32)
+			if (GameStatus.campHP < GameStatus.campMinHp)
 				GameStatus.campHP = 0;
 			GameStatus.checkIsGameover ();
 			// Takes the pre-drop HP so the overlay can be redrawn from the old radius.
@@ -180,14 +180,14 @@ public class MainGame : MonoBehaviour {
 				for (i = 1; i <= GameStatus.sceneWoodList.Count; i++) {
 					woodArray[i-1].transform.localPosition = new Vector3 (GameStatus.sceneWoodList[i-1].position.x, GameStatus.sceneWoodList[i-1].position.y);
 				}
-				for (i = GameStatus.sceneWoodList.Count + 1; i <= 30; i++) {
+				for (i = GameStatus.sceneWoodList.Count + 1; i <= GameStatus.maxWoodCount; i++) {
 					woodArray[i-1].transform.localPosition = new Vector3 (10f, 0);
 				}
 			}
 			campFire.transform.localPosition = new Vector3 (0, 0);
 			for (i = 1; i <= GameStatus.tentCount; i++) {
 				// Tents below 48 HP are hidden; scale is HP/128, so 128 HP draws at full size.
-				if (GameStatus.tentHP [i - 1] >= 48) {
+				if (GameStatus.tentHP [i - 1] >= GameStatus.tentMinHP) {
 					tent[i-1].transform.localPosition = GameStatus.tentPosition [i - 1];
 					tent[i-1].transform.localScale = new Vector3 (GameStatus.tentHP [i - 1] / 128.0f, GameStatus.tentHP [i - 1] / 128.0f, 1.0f);
 				} else{
@@ -199,7 +199,7 @@ public class MainGame : MonoBehaviour {
 				player[i-1].transform.localPosition = new Vector3 (10f, 0);
 			}
 			if (hasInstantiatePrefab == true) {
-				for (i = 1; i <= 30; i++) {
+				for (i = 1; i <= GameStatus.maxWoodCount; i++) {
 					woodArray[i-1].transform.localPosition = new Vector3 (10f, 0);
 				}
 			}
@@ -211,7 +211,7 @@ public class MainGame : MonoBehaviour {
 	}
 	void initDisplay(){
 		int i;
-		for (i = 1; i <= 30; i++) {
+		for (i = 1; i <= GameStatus.maxWoodCount; i++) {
 			woodArray [i-1] = Instantiate (woodPrefab, new Vector3 (100f, 100f, 0f), Quaternion.Euler (0, 0, 0),this.transform);
 			woodArray [i-1].transform.parent = this.transform;
 		}
@@ -238,7 +238,7 @@ public class MainGame : MonoBehaviour {
 				radiusCampDelta = -1;
 			} else {
 				// Flicker radius in 0..3: (1+sin) spans 0..2, times 1.5, then rounded.
-				radiusCampDelta = Mathf.RoundToInt ((1 + Mathf.Sin (Time.time * 12f)) * 3f * 0.5f);
+				radiusCampDelta = Mathf.RoundToInt ((1 + Mathf.Sin (Time.time * 12f)) * GameStatus.lightRadiusDelta * 0.5f);
 			}
 			int ringIndex;
 			// Rings 0..radiusCampDelta past campHP/4 are made transparent; ring index is capped at
@@ -260,7 +260,7 @@ public class MainGame : MonoBehaviour {
 			}
 			// The remaining rings up to 3 are tinted dark blue at currentAlphaScale, so the lit
 			// edge moves with the flicker.
-			for (int r = radiusCampDelta + 1; r <= 3; r++) {
+			for (int r = radiusCampDelta + 1; r <= GameStatus.lightRadiusDelta; r++) {
 				ringIndex = Mathf.Min (184, Mathf.Max (0, GameStatus.campHP / 4 + r));
 				changePointCount = ShadePrecordBank.lists [ringIndex].cord2s.Count;
 				for (int i = 0; i < changePointCount;i++) {

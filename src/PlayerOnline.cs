@@ -173,7 +173,7 @@ public class PlayerInfo : KeepHotSceneUnit
             // A tent counts only at 48 HP or more, and its radius grows with the square root of
             // its HP. At 96 HP it is 0.64. At 256 HP it is 0.64*sqrt(2.67), about 1.05. Below 96
             // HP the Max keeps it at 0.64.
-            if (GameStatus.tentHP[i - 1] >= 48 && Vector2.Distance(this.position, GameStatus.tentPosition[i - 1]) < Mathf.Max(0.64f, 0.64f * Mathf.Sqrt(GameStatus.tentHP[i - 1] / 96f)))
+            if (GameStatus.tentHP[i - 1] >= GameStatus.tentMinHP && Vector2.Distance(this.position, GameStatus.tentPosition[i - 1]) < Mathf.Max(0.64f, 0.64f * Mathf.Sqrt(GameStatus.tentHP[i - 1] / 96f)))
             {
                 // Returns a 1-based index so that 0 can mean "not in any tent". Callers subtract 1
                 // before indexing tentHP.
@@ -271,9 +271,9 @@ public class PlayerInfo : KeepHotSceneUnit
                 int oldCampHP = GameStatus.campHP;
                 GameStatus.campHP += StageInfo.woodHp * woodCollectCount;
                 // 735 is the campHP ceiling that the light radius and texture refresh work with.
-                if (GameStatus.campHP > 735)
+                if (GameStatus.campHP > GameStatus.campMaxHp)
                 {
-                    GameStatus.campHP = 735;
+                    GameStatus.campHP = GameStatus.campMaxHp;
                 }
                 // All carried wood is spent at once: each piece adds woodHp (40) to the fire, so 3
                 // pieces add 120.
@@ -296,7 +296,7 @@ public class PlayerInfo : KeepHotSceneUnit
                     GameStatus.campHP -= StageInfo.ghostHurtCamp;
                     // A fire below 32 HP is put out to 0, and the game-over check runs on every
                     // hit.
-                    if (GameStatus.campHP < 32)
+                    if (GameStatus.campHP < GameStatus.campMinHp)
                     {
                         GameStatus.campHP = 0;
                     }
@@ -323,7 +323,7 @@ public class PlayerInfo : KeepHotSceneUnit
                     CD_attackTent -= 0.5f;
                     GameStatus.tentHP[tentIndex - 1] -= StageInfo.humanHurtTent;
                     // Tent HP below 48 is set to 0, the same limit isInTent uses for a live tent.
-                    if (GameStatus.tentHP[tentIndex - 1] < 48)
+                    if (GameStatus.tentHP[tentIndex - 1] < GameStatus.tentMinHP)
                     {
                         GameStatus.tentHP[tentIndex - 1] = 0;
                     }
@@ -341,13 +341,13 @@ public class PlayerInfo : KeepHotSceneUnit
             {
                 // Wood is spent one piece at a time until it runs out or the tent reaches its 256
                 // HP cap. Any wood left over stays carried.
-                while (woodCollectCount > 0 && GameStatus.tentHP[tentIndex - 1] < 256)
+                while (woodCollectCount > 0 && GameStatus.tentHP[tentIndex - 1] < GameStatus.tentMaxHp)
                 {
                     woodCollectCount -= 1;
                     GameStatus.tentHP[tentIndex - 1] += StageInfo.woodHp;
-                    if (GameStatus.tentHP[tentIndex - 1] > 256)
+                    if (GameStatus.tentHP[tentIndex - 1] > GameStatus.tentMaxHp)
                     {
-                        GameStatus.tentHP[tentIndex - 1] = 256;
+                        GameStatus.tentHP[tentIndex - 1] = GameStatus.tentMaxHp;
                     }
                 }
             }
@@ -406,7 +406,7 @@ public class PlayerSpawnMother : NetworkBehaviour
         GameStatus.sceneWoodList.Clear();
         // Reads at most 30 wood entries. When an entry is missing or unparsable, it is logged and
         // skipped, so the wood list can end up shorter than initWoodCount.
-        for (int i = 1; i <= Mathf.Min(30, GameStatus.initWoodCount); i++)
+        for (int i = 1; i <= Mathf.Min(GameStatus.maxWoodCount, GameStatus.initWoodCount); i++)
         {
             try
             {
@@ -513,12 +513,12 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// Exactly 17 entries are needed: Start and Update index 0..16 with no null check.
     /// </summary>
-    public GameObject[] soundList = new GameObject[17];
+    public GameObject[] soundList = new GameObject[GameStatus.soundCount];
 
     // Use this for initialization
     void Start()
     {
-        for (int i = 1; i <= 17; i++)
+        for (int i = 1; i <= GameStatus.soundCount; i++)
         {
             soundList[i - 1].GetComponent<AudioSource>().Stop();
         }
@@ -527,7 +527,7 @@ public class SoundManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        for (int i = 1; i <= 17; i++)
+        for (int i = 1; i <= GameStatus.soundCount; i++)
         {
             // Other code raises isSoundStart flags. Each one is cleared after Play, so one request
             // plays once.
@@ -593,7 +593,7 @@ public class AniCampFire : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (GameStatus.campHP >= 32)
+        if (GameStatus.campHP >= GameStatus.campMinHp)
         {
             bool willWarn = false;
             // Only players 2 and 3 are tested here. AniScriptGhost1/2 read those indices as the
@@ -776,7 +776,7 @@ public class AniScriptTent1 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (GameStatus.tentHP[0] >= 48)
+        if (GameStatus.tentHP[0] >= GameStatus.tentMinHP)
         {
             bool willWarn = false;
             // Human players take the first humanCount slots of the player array.
@@ -811,7 +811,7 @@ public class AniScriptTent2 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (GameStatus.tentHP[1] >= 48)
+        if (GameStatus.tentHP[1] >= GameStatus.tentMinHP)
         {
             bool willWarn = false;
             for (int i = 1; i <= GameStatus.humanCount; i++)
@@ -845,7 +845,7 @@ public class AniScriptTent3 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (GameStatus.tentHP[2] >= 48)
+        if (GameStatus.tentHP[2] >= GameStatus.tentMinHP)
         {
             bool willWarn = false;
             for (int i = 1; i <= GameStatus.humanCount; i++)
@@ -879,7 +879,7 @@ public class AniScriptTent4 : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (GameStatus.tentHP[3] >= 48)
+        if (GameStatus.tentHP[3] >= GameStatus.tentMinHP)
         {
             bool willWarn = false;
             for (int i = 1; i <= GameStatus.humanCount; i++)
